@@ -55,6 +55,8 @@ public class MatchController : MonoBehaviour
 	{
 		score = new Score ();
 		score.reset();
+		// The time scale outlives a level load: a match restarted from the pause menu starts at 0.
+		Time.timeScale = 1;
 
 		changeState(MatchState.SETUP);
 	}
@@ -159,12 +161,12 @@ public class MatchController : MonoBehaviour
 				changeState (MatchState.FAULT);
 				
 				audio.PlayOneShot (applauseSound);
-				updateScore (playerTarget);
+				updateScore (lastPlayed);
 				
 				changeStateDelayed (MatchState.PREPARING);
-			} else if (!RulesValidator.ValidateHit(playerTarget, landingPosition)) {
+			} else if (!RulesValidator.ValidateHit(lastPlayed, landingPosition)) {
 				changeState (MatchState.FAULT);
-				Debug.Log ("last played: " + playerTarget + ", " + landingPosition);
+				Debug.Log ("last played: " + lastPlayed + ", " + landingPosition);
 				Debug.Log ("OUT!" + playerTarget);
 				matchUIController.showMessage("Out!");
 				
@@ -189,7 +191,7 @@ public class MatchController : MonoBehaviour
 		// The rally branch above can move state only to FAULT, so at most one of these serve
 		// branches runs per landing.
 		if(state == MatchState.FIRST_SERVICE){
-			if(RulesValidator.ValidateService(playerTarget, isRightService, landingPosition)){
+			if(RulesValidator.ValidateService(lastPlayed, isRightService, landingPosition)){
 				changeState(MatchState.PLAYING);
 			}else{
 				changeState (MatchState.SERVICE_FAULT);
@@ -199,7 +201,7 @@ public class MatchController : MonoBehaviour
 		}
 
 		if(state == MatchState.SECOND_SERVICE){
-			if(RulesValidator.ValidateService(playerTarget, isRightService, landingPosition)){
+			if(RulesValidator.ValidateService(lastPlayed, isRightService, landingPosition)){
 				changeState(MatchState.PLAYING);
 			}else{
 				changeState(MatchState.FAULT);
@@ -243,9 +245,9 @@ public class MatchController : MonoBehaviour
 			Player.PlayerName winner;
 			
 			if (this.lastPlayed == Player.PlayerName.COM) {
-				winner = Player.PlayerName.COM;
-			} else {
 				winner = Player.PlayerName.PLAYER;
+			} else {
+				winner = Player.PlayerName.COM;
 			}
 			
 			updateScore (winner);

@@ -180,6 +180,8 @@ public static class Scenes
 	{
 		camera (new Vector3 (0, 0, -10), Quaternion.identity, 14);
 		court (new GameObject ("court"), CourtInitializer.GameMode.GAME_2D);
+		// Before the paddles, so that they follow the fingers in the same fixed step.
+		MultitouchDispatcher dispatcher = script<MultitouchDispatcher> ("MultitouchDispatcher");
 		Player1Controller2D p1 = paddle ("player1", PlayerController2D.Player.P1, -1);
 		Player1Controller2D p2 = paddle ("player2", PlayerController2D.Player.P2, 1);
 
@@ -200,7 +202,6 @@ public static class Scenes
 		animation.clip = arc;
 		BallController2D ballController = ball.AddComponent<BallController2D> ();
 
-		MultitouchDispatcher dispatcher = script<MultitouchDispatcher> ("MultitouchDispatcher");
 		MatchController2D matchController = script<MatchController2D> ("MatchController2D");
 		speaker (matchController, "applause");
 		MatchUIController2D ui = script<MatchUIController2D> ("MatchUIController2D");

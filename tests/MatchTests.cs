@@ -140,8 +140,7 @@ public class MatchTests
 			Assert.True (ball.rigidbody.velocity.z < 0);
 			Vector3 spot = ball.idealReturnPosition;
 			hold (play, spot.x, spot.z, 60);
-			string said = play.said ();
-			Assert.True (said.Contains ("sound: racket_hit"), said + spot + ball.transform.position);
+			Assert.Contains ("sound: racket_hit", play.said ());
 			Assert.True (ball.rigidbody.velocity.z > 0 || ball.transform.position.z > 0);
 			play.run ("wait 1.5");
 			play.run (racketAt (-6, 0), "wait 4");

@@ -141,17 +141,18 @@ public class UISprite : UIObject
 
 public class UIButton : UISprite
 {
-	public string highlightedImage;
 	public event Action<UIButton> onTouchUpInside;
 
-	UIButton (UIToolkit toolkit, string image, string highlightedImage, int x, int y, int depth) : base (toolkit, image, x, y, depth)
+	UIButton (UIToolkit toolkit, string image, int x, int y, int depth) : base (toolkit, image, x, y, depth)
 	{
-		this.highlightedImage = highlightedImage;
 	}
 
+	/// <summary>
+	/// The highlighted image is not drawn: a blank placeholder looks the same pressed.
+	/// </summary>
 	public static UIButton create (UIToolkit toolkit, string image, string highlightedImage, int x, int y, int depth)
 	{
-		return new UIButton (toolkit, image, highlightedImage, x, y, depth);
+		return new UIButton (toolkit, image, x, y, depth);
 	}
 
 	public static UIButton create (UIToolkit toolkit, string image, string highlightedImage, int x, int y)

@@ -46,6 +46,7 @@ namespace UnityEngine
 				Component c = (Component)source.components [i].MemberwiseClone ();
 				c.id = ++lastId;
 				c.gameObject = copy;
+				if (c is MonoBehaviour) ((MonoBehaviour)c).started = false;
 				copy.components.Add (c);
 				if (c is Transform) copy.transform = (Transform)c;
 				if (source.components [i] == original) result = c;

@@ -52,9 +52,7 @@ public static class Program
 		} else if (command == "touch" && words.Length % 2 == 1) {
 			Touch[] fingers = new Touch[words.Length / 2];
 			for (int i = 0; i < fingers.Length; i++) {
-				fingers [i].position = new Vector2 (number (words [1 + 2 * i]), number (words [2 + 2 * i]));
-				fingers [i].tapCount = 1;
-				fingers [i].phase = TouchPhase.Moved;
+				fingers [i] = finger (number (words [1 + 2 * i]), number (words [2 + 2 * i]), TouchPhase.Moved);
 			}
 			Input.touches = fingers;
 		} else if (command == "message" && words.Length >= 3) {
@@ -66,6 +64,15 @@ public static class Program
 		}
 	}
 
+	static Touch finger (float x, float y, TouchPhase phase)
+	{
+		Touch t = new Touch ();
+		t.position = new Vector2 (x, y);
+		t.tapCount = 1;
+		t.phase = phase;
+		return t;
+	}
+
 	/// <summary>
 	/// A finger lifts off the middle of the n-th visible button showing the image, for one frame.
 	/// </summary>
@@ -74,12 +81,8 @@ public static class Program
 		foreach (UIObject e in UIToolkit.visibleElements ()) {
 			UIButton b = e as UIButton;
 			if (b == null || (b.image != image && b.image != image + ".png") || --n > 0) continue;
-			Touch lift = new Touch ();
-			lift.position = new Vector2 (b.position.x + b.width / 2, Screen.height + b.position.y - b.height / 2);
-			lift.tapCount = 1;
-			lift.phase = TouchPhase.Ended;
 			Touch[] held = Input.touches;
-			Input.touches = new Touch[] { lift };
+			Input.touches = new Touch[] { finger (b.position.x + b.width / 2, Screen.height + b.position.y - b.height / 2, TouchPhase.Ended) };
 			Engine.frame ();
 			Input.touches = held;
 			return;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -19,12 +18,6 @@ public class Match2DTests
 		return new Play (saved).level (2).run ("tap btn_check");
 	}
 
-	static string pixel (Vector3 world)
-	{
-		Vector3 p = Camera.main.WorldToScreenPoint (world);
-		return p.x.ToString (CultureInfo.InvariantCulture) + " " + p.y.ToString (CultureInfo.InvariantCulture);
-	}
-
 	/// <summary>
 	/// The server's finger swipes into the ball's serve area, 0.45 a frame to the right (+1) or
 	/// left and 0.15 toward the net, then leaves the area; other is a second finger, if any.
@@ -33,9 +26,9 @@ public class Match2DTests
 	{
 		Vector3 ball = Play.find<BallController2D> ().transform.position;
 		float toNet = ball.y < 0 ? 1 : -1;
-		play.run ("touch " + pixel (ball + new Vector3 (-0.6f * direction, -0.15f * toNet, 0)) + other, "wait 0.1");
-		play.run ("touch " + pixel (ball + new Vector3 (-0.15f * direction, 0, 0)) + other, "wait 0.01");
-		play.run ("touch " + pixel (ball + new Vector3 (0, -2 * toNet, 0)) + other, "wait 0.01", "touch" + other);
+		play.run ("touch " + Play.pixel (ball + new Vector3 (-0.6f * direction, -0.15f * toNet, 0)) + other, "wait 0.1");
+		play.run ("touch " + Play.pixel (ball + new Vector3 (-0.15f * direction, 0, 0)) + other, "wait 0.01");
+		play.run ("touch " + Play.pixel (ball + new Vector3 (0, -2 * toNet, 0)) + other, "wait 0.01", "touch" + other);
 	}
 
 	/// <summary>
@@ -99,10 +92,10 @@ public class Match2DTests
 	public void theOtherPaddleReturnsAndABallNobodyReturnsScoresForItsHitter ()
 	{
 		using (Play play = start ()) {
-			string p2Finger = " " + pixel (new Vector3 (-5.5f, 8, 0));
+			string p2Finger = " " + Play.pixel (new Vector3 (-5.5f, 8, 0));
 			serve (play, -1, p2Finger);
 			play.said ();
-			play.run ("touch " + pixel (new Vector3 (-15, -12, 0)) + p2Finger, "wait 0.8");
+			play.run ("touch " + Play.pixel (new Vector3 (-15, -12, 0)) + p2Finger, "wait 0.8");
 			Assert.Contains ("sound: racket_hit", play.said ());
 			Assert.True (Play.find<BallController2D> ().rigidbody.velocity.y < 0);
 			play.run ("wait 1.5");
@@ -184,7 +177,7 @@ public class Match2DTests
 			Assert.InRange (ball.transform.position.y, -7.2f, -6.4f);
 			ball.hitBall (P1, cpu.transform.position, 0.5f);
 			play.run ("wait 1");
-			Assert.Equal (1, play.said ().Split ("sound: cpu").Length - 1);
+			Assert.Equal (1, Play.count (play.said (), "sound: cpu"));
 		}
 	}
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -19,8 +18,7 @@ public class MatchTests
 	/// </summary>
 	static string racketAt (float x, float z)
 	{
-		Vector3 p = Camera.main.WorldToScreenPoint (new Vector3 (x, 1, z));
-		return "mouse " + p.x.ToString (CultureInfo.InvariantCulture) + " " + p.y.ToString (CultureInfo.InvariantCulture) + " down";
+		return "mouse " + Play.pixel (new Vector3 (x, 1, z)) + " down";
 	}
 
 	/// <summary>
@@ -66,11 +64,6 @@ public class MatchTests
 		}
 	}
 
-	static int count (string text, string part)
-	{
-		return text.Split (part).Length - 1;
-	}
-
 	[Fact]
 	public void theMatchOpensWithItsHudCourtAndOpponent ()
 	{
@@ -107,7 +100,7 @@ public class MatchTests
 			play.run ("wait 1.5");
 			string said = play.said ();
 			Assert.DoesNotContain ("Fault!", play.shown ());
-			Assert.Equal (2, count (said, "sound: racket_hit"));
+			Assert.Equal (2, Play.count (said, "sound: racket_hit"));
 		}
 	}
 

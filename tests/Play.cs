@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -60,6 +61,20 @@ public class Play : IDisposable
 			images.Add (s != null ? s.image : ((UITextInstance)e).text);
 		}
 		return images;
+	}
+
+	/// <summary>
+	/// The screen pixel of a world point, as the mouse and touch commands take it.
+	/// </summary>
+	public static string pixel (Vector3 world)
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint (world);
+		return p.x.ToString (CultureInfo.InvariantCulture) + " " + p.y.ToString (CultureInfo.InvariantCulture);
+	}
+
+	public static int count (string text, string part)
+	{
+		return text.Split (part).Length - 1;
 	}
 
 	public static T find<T> () where T : UnityEngine.Object

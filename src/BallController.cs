@@ -65,9 +65,9 @@ public class BallController : MonoBehaviour {
 		
 		Vector3 velocity = new Vector3(vx, vy, vz);
 		rigidbody.velocity = velocity;
-		// This is the positive root of the fall equation from the starting height, giving the time
+		// This is the positive root of the fall equation from the hit height, giving the time
 		// until the ball reaches y = 0.
-		float actTime = (vy + Mathf.Sqrt(vy*vy+2*ballPosition.y* gravity))/gravity;
+		float actTime = (vy + Mathf.Sqrt(vy*vy+2*currentBallPosition.y* gravity))/gravity;
 		actualLandingPoint = velocity * actTime;
 		actualLandingPoint.x += ballPosition.x;
 		actualLandingPoint.y = 0f;

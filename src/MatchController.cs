@@ -320,13 +320,13 @@ public class MatchController : MonoBehaviour
 		
 		matchUIController.OnGameOver (result);
 		// The prefs key is "score:p" plus the opponent index; -1 marks a locked opponent and any
-		// other value an unlocked one.
-		PlayerPrefs.SetInt ("score:p" + MatchUIController.selectedOpponentIndex,  result);
+		// other value an unlocked one, so a loss by one game is stored as -2.
+		PlayerPrefs.SetInt ("score:p" + MatchUIController.selectedOpponentIndex,  result == -1 ? -2 : result);
 		
 		if (result > 0) {
 			// There are 15 opponents, indices 0 to 14, so only indices below 14 have a next one to
 			// unlock.
-			if(MatchUIController.selectedOpponentIndex < 15) {
+			if(MatchUIController.selectedOpponentIndex < 14) {
 				// Only a locked next opponent is set to 0, so an earlier result there is never
 				// overwritten.
 				if (PlayerPrefs.GetInt ("score:p" + (MatchUIController.selectedOpponentIndex + 1), -1) == -1) {

@@ -77,9 +77,9 @@ public class MatchUIController : MonoBehaviour
 	void Update ()
 	{
 		// Escape and the game-over screen are handled only while no message is shown, so a pending
-		// game over waits for the message to time out.
+		// game over waits for the message to time out; once the match is over Escape does nothing.
 		if (!messageShown) {
-			if (Input.GetKeyDown (KeyCode.Escape)) {
+			if (Input.GetKeyDown (KeyCode.Escape) && !isGameOver) {
 				if (!isPauseShown) {
 					matchController.OnPause();
 					isPauseShown = true;
@@ -125,9 +125,9 @@ public class MatchUIController : MonoBehaviour
 		hBox.addChild (rows);
 		hBox.positionCenter ();
 
-		// 30 covers the two 10-pixel gaps in the layout; shifting by half the width and height
+		// 20 covers the two 10-pixel gaps in the layout; shifting by half the width and height
 		// centers the row.
-		float width = rows[0].width + rows[1].width + rows[2].width + 30;
+		float width = rows[0].width + rows[1].width + rows[2].width + 20;
 		float hx = width / 2;
 		float hy = rows[1].height/2;
 
@@ -152,12 +152,14 @@ public class MatchUIController : MonoBehaviour
 	{
 		showPauseMenu (true);
 		matchController.OnPause ();
+		isPauseShown = true;
 	}
 	
 	private void OnResumeClicked (UIButton btn)
 	{
 		showPauseMenu (false);
 		matchController.OnResume ();
+		isPauseShown = false;
 	}
 	
 	private void OnMenuClicked (UIButton btn)

@@ -70,10 +70,11 @@ public class MatchUIController2D : MonoBehaviour
 	{
 		
 		// Pause toggling and game-over display wait while a message is on screen; the game-over
-		// panel appears once the message times out.
+		// panel appears once the message times out. Escape does nothing before the opening alert's
+		// OK makes the pause menu, nor once the match is over.
 		if(!messageShown) {
 
-			if(Input.GetKeyDown(KeyCode.Escape)) {
+			if(Input.GetKeyDown(KeyCode.Escape) && hBox != null && !isGameOver) {
 				if(!isPauseShown) {
 					matchController.OnPause();
 					isPauseShown = true;
@@ -126,9 +127,9 @@ public class MatchUIController2D : MonoBehaviour
 		hBox.addChild(_buttons);
 		hBox.positionCenter();
 
-		// Adds 30 for the two 10-pixel gaps between the three buttons, then shifts the row left by
+		// Adds 20 for the two 10-pixel gaps between the three buttons, then shifts the row left by
 		// half and up by half a button height to centre it.
-		float _widths = _buttons[0].width + _buttons[1].width + _buttons[2].width + 30;
+		float _widths = _buttons[0].width + _buttons[1].width + _buttons[2].width + 20;
 		float _xOffset = _widths/2.0f;
 		float _yOffset = _buttons[1].height/2.0f;
 
@@ -148,12 +149,14 @@ public class MatchUIController2D : MonoBehaviour
 	{
 		showPauseMenu(true);
 		matchController.OnPause();
+		isPauseShown = true;
 	}
 
 	private void OnResumeClicked(UIButton btn)
 	{
 		showPauseMenu(false);
 		matchController.OnResume();
+		isPauseShown = false;
 	}
 
 	private void OnMenuClicked(UIButton btn)

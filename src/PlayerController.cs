@@ -130,10 +130,9 @@ public class PlayerController : Player {
 		
 		float xSign = current.x < 0 ? -1 : 1;
 		
-		// Only magnitude drives speed; the sign of x is restored after clamping. current.y is
-		// assigned but never read.
+		// Only magnitude drives speed; the sign of x is restored after clamping.
 		current.x = Mathf.Abs (current.x);
-		current.y = Mathf.Abs (current.z);
+		current.z = Mathf.Abs (current.z);
 		
 		// Linear map from swing speed to ball speed: with limits 1.6 to 5 and max 17, a z speed of
 		// 8.5 gives 3.3.
@@ -162,7 +161,7 @@ public class PlayerController : Player {
 		float xSign = current.x < 0 ? -1 : 1;
 		
 		current.x = Mathf.Abs (current.x);
-		current.y = Mathf.Abs (current.z);
+		current.z = Mathf.Abs (current.z);
 		
 		// Slope uses the serve limits but the offset and clamp use the hit limits, so serve speed
 		// ranges over the hit bounds.

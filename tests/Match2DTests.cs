@@ -56,6 +56,10 @@ public class Match2DTests
 			Assert.Contains ("showBannerAd()", play.said ());
 			Assert.Contains ("This mode is for tablets!\n   Play vs your friend", play.shown ());
 			Assert.Equal (0, Time.timeScale);
+			play.run ("key escape", "wait 0.1");
+			Assert.DoesNotContain ("Exception", play.said ());
+			Assert.Equal (0, Time.timeScale);
+			Assert.Contains ("btn_check.png", play.shown ());
 			play.run ("tap btn_check");
 			Assert.Equal (1, Time.timeScale);
 			Assert.Equal (new string[] { "pause.png", "p1_label.png", "score_0.png", "game_label_0.png", "p2_label.png", "score_0.png", "game_label_0.png" }, play.shown ().ToArray ());

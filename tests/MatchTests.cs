@@ -55,12 +55,17 @@ public class MatchTests
 	}
 
 	/// <summary>
-	/// Keeps the racket over a spot of the court for some frames, while the camera moves.
+	/// Keeps the racket half a unit behind a spot of the court until the ball comes near, while the
+	/// camera moves, then swings it forward through the spot, 0.1 a frame.
 	/// </summary>
-	static void hold (Play play, float x, float z, int frames)
+	static void swing (Play play, float x, float z)
 	{
-		for (int i = 0; i < frames; i++) {
-			play.run (racketAt (x, z), "wait 0.01");
+		Transform ball = Play.find<BallController> ().transform;
+		for (int i = 0; i < 60 && ball.position.z > z + 0.8f; i++) {
+			play.run (racketAt (x, z - 0.5f), "wait 0.01");
+		}
+		for (int i = 0; i < 10; i++) {
+			play.run (racketAt (x, z - 0.5f + 0.1f * i), "wait 0.01");
 		}
 	}
 
@@ -132,7 +137,7 @@ public class MatchTests
 			Assert.Contains ("sound: racket_hit\nsound: racket_hit", play.said ());
 			Assert.True (ball.rigidbody.velocity.z < 0);
 			Vector3 spot = ball.idealReturnPosition;
-			hold (play, spot.x, spot.z, 60);
+			swing (play, spot.x, spot.z);
 			Assert.Contains ("sound: racket_hit", play.said ());
 			Assert.True (ball.rigidbody.velocity.z > 0 || ball.transform.position.z > 0);
 			play.run ("wait 1.5");
@@ -159,6 +164,20 @@ public class MatchTests
 			List<string> grid = play.shown ();
 			Assert.Equal ("star_3.png", grid [3]);
 			Assert.Equal ("star_0.png", grid [5]);
+		}
+	}
+
+	[Fact]
+	public void aMatchLostByOneGameLeavesTheOpponentOpen ()
+	{
+		MatchUIController.selectedOpponentIndex = 1;
+		using (Play play = new Play ("score:p1=0").level (1)) {
+			for (int i = 0; i < 20; i++) {
+				doubleFault (play, i < 8 ? Player.PlayerName.COM : Player.PlayerName.PLAYER, i < 8 ? -5 : 5);
+			}
+			Assert.Contains ("lose.png", play.shown ());
+			play.run ("tap btn_check", "tap next_match");
+			Assert.Equal ("star_0.png", play.shown () [5]);
 		}
 	}
 

@@ -82,7 +82,7 @@ public class RulesTests
 			Assert.Equal ((-2 - 1.4f) / 0.8f, ball.rigidbody.velocity.x, 4);
 			Assert.Equal ((3 + 5) / 0.8f, ball.rigidbody.velocity.z, 4);
 			Vector3 landing = ball.actualLandingPoint;
-			Assert.InRange (landing.z, 3, 3.2f);
+			Assert.InRange (landing.z, 2.8f, 3);
 			while (ball.rigidbody.velocity.y <= 0 || ball.transform.position.y > 0.2f) {
 				play.run ("wait 0.01");
 			}

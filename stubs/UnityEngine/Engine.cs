@@ -244,7 +244,9 @@ namespace UnityEngine
 				float min = centre [i] - reach [i];
 				float max = centre [i] + reach [i];
 				if (Mathf.Abs (move [i]) < 1e-7f) {
-					if (from [i] < min || from [i] > max) return -1;
+					// A box that lies against a face and moves along it slides: a ball stopped at a
+					// wall still falls.
+					if (from [i] < min + 1e-4f || from [i] > max - 1e-4f) return -1;
 					continue;
 				}
 				float t1 = ((move [i] > 0 ? min : max) - from [i]) / move [i];

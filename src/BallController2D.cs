@@ -32,8 +32,7 @@ public class BallController2D : MonoBehaviour
 	void Awake() 
 	{
 
-		GameObject _trailGo = gameObject;
-		trailRenderer = _trailGo.GetComponent<TrailRenderer>();
+		trailRenderer = gameObject.GetComponent<TrailRenderer>();
 		trailRenderer.enabled = false;
 	}
 
@@ -55,7 +54,6 @@ public class BallController2D : MonoBehaviour
 		}
 
 		Vector3 _pos = transform.position;
-		Vector3 _targetPosition = targetPosition;
 		//Determine current player
 		if( playerName == PlayerController2D.Player.P1 ) {
 			playerController.isMyTurn = false;
@@ -65,26 +63,23 @@ public class BallController2D : MonoBehaviour
 			opponentController.isMyTurn = false;
 		}
 
-		float _xDiff = (_targetPosition.x - _pos.x);
-		float _yDiff = (_targetPosition.y - _pos.y);
+		float _xDiff = (targetPosition.x - _pos.x);
+		float _yDiff = (targetPosition.y - _pos.y);
 
 
 		// Velocity covers the remaining distance in exactly time seconds; e.g. 2 units in 0.5 s
 		// gives 4 units per second.
-		Vector3 _force = new Vector3(_xDiff/time, _yDiff/time, 0);
-
-		float _halAcheivingTime = (time * 3.0f)/2.0f;
-		Vector3 _additionalForce = new Vector3(_force.x * _halAcheivingTime, _force.y * _halAcheivingTime, 0);
+		Vector3 _velocity = new Vector3(_xDiff/time, _yDiff/time, 0);
 
 		// The arc animation is stretched to last twice the flight time; e.g. a 1 s clip with time
 		// 0.5 plays at speed 1.
 		animation["ball2d"].speed = animation["ball2d"].length/(time * 2.0f);
 		animation.Rewind();
 		animation.Play();
-		rigidbody.velocity = _force;
+		rigidbody.velocity = _velocity;
 		// The aimed point, not where the ball physically lands, is what the match controller later
 		// judges.
-		this.targetPosition = (Vector3) targetPosition;
+		this.targetPosition = targetPosition;
 		// Clears the match controller's bounce flag, so the next bounce counts as the first after
 		// this hit.
 		matchController.OnBallHit();
@@ -153,9 +148,8 @@ public class BallController2D : MonoBehaviour
 	/// position, not on the given point.
 	/// </summary>
 	public bool isInServeArea(Vector3 position) {
-		Rect _r;
 		Vector3 _p = transform.position;
-		_r = Rect.MinMaxRect( _p.x - servingAreaOffset, transform.position.y - servingAreaOffset, transform.position.x + servingAreaOffset, transform.position.y + servingAreaOffset );
+		Rect _r = Rect.MinMaxRect( _p.x - servingAreaOffset, _p.y - servingAreaOffset, _p.x + servingAreaOffset, _p.y + servingAreaOffset );
 		return _r.Contains(new Vector2(position.x, position.y));
 	}
 

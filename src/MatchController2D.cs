@@ -137,9 +137,8 @@ public class MatchController2D : MonoBehaviour
 
 	public void BallTouchedGround(Vector3 landingPosition)
 	{
-		float _y = landingPosition.y;
 		// Landing below the centre line counts as P2 having played the ball, above it as P1.
-		PlayerController2D.Player tobePlayer = (_y < 0) ? PlayerController2D.Player.P2 : PlayerController2D.Player.P1;
+		PlayerController2D.Player lastPlayed = (landingPosition.y < 0) ? PlayerController2D.Player.P2 : PlayerController2D.Player.P1;
 
 
 		if(state == State.PLAYING) {
@@ -149,19 +148,18 @@ public class MatchController2D : MonoBehaviour
 				Debug.Log("MISSED!");
 				changeState(State.FAULT);
 				audio.PlayOneShot(audio.clip);
-				PlayerController2D.Player _winningPlayer = tobePlayer;
-				updateScore(_winningPlayer);
+				updateScore(lastPlayed);
 
 				changeStateDelayed(State.PREPARING);
-			} else if(!RulesValidator2D.ValidateHit(tobePlayer, landingPosition)) { //Ball hit border cases
+			} else if(!RulesValidator2D.ValidateHit(lastPlayed, landingPosition)) { //Ball hit border cases
 				changeState(State.FAULT);
 				
-				Debug.Log("last played: "+tobePlayer + ", " + landingPosition);
-				Debug.Log("OUT!" + tobePlayer);
+				Debug.Log("last played: "+lastPlayed + ", " + landingPosition);
+				Debug.Log("OUT!" + lastPlayed);
 				matchUIController.showMessage("Out!");
 				PlayerController2D.Player _winningPlayer;
 
-				if(tobePlayer == PlayerController2D.Player.P1) {
+				if(lastPlayed == PlayerController2D.Player.P1) {
 					_winningPlayer = PlayerController2D.Player.P2;					
 				} else {
 					_winningPlayer = PlayerController2D.Player.P1;
@@ -179,7 +177,7 @@ public class MatchController2D : MonoBehaviour
 		// Checked after the PLAYING branch on purpose: a valid serve switches to PLAYING only for
 		// the next bounce to be judged as a rally.
 		if(state == State.FIRST_SERVICE) {
-			if(RulesValidator2D.ValidateService(tobePlayer, isRightService, landingPosition)) {
+			if(RulesValidator2D.ValidateService(lastPlayed, isRightService, landingPosition)) {
 				changeState(State.PLAYING);
 			} else {
 				changeState(State.SERVICE_FAULT);
@@ -192,13 +190,13 @@ public class MatchController2D : MonoBehaviour
 		// This is a separate if, not else-if, so it sees the state the first-service branch
 		// leaves; a first-service fault sets SERVICE_FAULT, which does not match here.
 		if(state == State.SECOND_SERVICE) {
-			if(RulesValidator2D.ValidateService(tobePlayer, isRightService, landingPosition)) {
+			if(RulesValidator2D.ValidateService(lastPlayed, isRightService, landingPosition)) {
 				changeState(State.PLAYING);
 			} else {
 				changeState(State.FAULT);
 				matchUIController.showMessage("Double fault!");
 				PlayerController2D.Player _winningPlayer;
-				if(tobePlayer == PlayerController2D.Player.P1) {
+				if(lastPlayed == PlayerController2D.Player.P1) {
 					_winningPlayer = PlayerController2D.Player.P2;					
 				} else {
 					_winningPlayer = PlayerController2D.Player.P1;

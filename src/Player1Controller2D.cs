@@ -109,9 +109,9 @@ public class Player1Controller2D : PlayerController2D {
 	/// </summary>
 	public void moveToDefaultPosition(){
 		if (state == State.ACCEPTING_L || state == State.SERVING_L) {
-			Vector3 rightPosition = servingPosition;
-			rightPosition.x *= -1;
-			defaultPosition = rightPosition;
+			Vector3 leftPosition = servingPosition;
+			leftPosition.x *= -1;
+			defaultPosition = leftPosition;
 			movingToDefault = true;
 		} else if (state == State.ACCEPTING_R || state == State.SERVING_R) {
 			defaultPosition = servingPosition;

@@ -66,7 +66,7 @@ public class Score  {
 	/// </summary>
 	public void reset(){
 		isGameFinished = false;
-		comScore = playerScore = (short)0;
+		comScore = playerScore = 0;
 	}
 	
 	public int getPlayerScoreVal(){

@@ -113,10 +113,10 @@ public class MenuController : MonoBehaviour
 					UIButton locked = UIButton.create (imgToolkit, "locked.png", "locked.png", 0, 0, -1);
 					overlayRow [i].addChild (locked);
 				} else if (result < -1) {
-					UIButton lockedPlayWithAI = UIButton.create (imgToolkit, "star_0.png", "star_0.png", 0, 0, -1);
-					lockedPlayWithAI.userData = index;
-					lockedPlayWithAI.onTouchUpInside += OnItemSelected;
-					overlayRow [i].addChild (lockedPlayWithAI);
+					UIButton lostBtn = UIButton.create (imgToolkit, "star_0.png", "star_0.png", 0, 0, -1);
+					lostBtn.userData = index;
+					lostBtn.onTouchUpInside += OnItemSelected;
+					overlayRow [i].addChild (lostBtn);
 				} else {
 					UIButton starBtn = UIButton.create (imgToolkit, "star_" + result + ".png", "star_" + result + ".png", 0, 0, -1);
 					starBtn.userData = index;

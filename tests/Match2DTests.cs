@@ -151,7 +151,7 @@ public class Match2DTests
 			Renderer inner = Play.find<CourtInitializer> ().innerCourt.renderer;
 			Assert.Equal ("c2Inner", inner.material.name);
 			Assert.Equal ("Sprites/Default", inner.material.shader.name);
-			Assert.Equal (1, PlayerPrefs.GetInt ("court_index"));
+			Assert.Equal (1, PlayerPrefs.GetInt ("court_index", -1));
 		}
 	}
 

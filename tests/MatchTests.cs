@@ -75,7 +75,7 @@ public class MatchTests
 		MatchUIController.selectedOpponentIndex = 14;
 		using (Play play = new Play ("court_index=3").level (1)) {
 			Assert.Equal (new string[] { "pause.png", "player_label.png", "score_0.png", "game_label_0.png", "usa.png", "score_0.png", "game_label_0.png" }, play.shown ().ToArray ());
-			Assert.Equal (0, PlayerPrefs.GetInt ("court_index"));
+			Assert.Equal (0, PlayerPrefs.GetInt ("court_index", -1));
 			Assert.Equal ("c1Inner", Play.find<CourtInitializer> ().innerCourt.renderer.material.name);
 			List<GameObject> ambients = Engine.objects.FindAll (delegate (GameObject go) { return go.name.StartsWith ("ambient"); });
 			Assert.Single (ambients);
@@ -159,7 +159,7 @@ public class MatchTests
 			play.run ("tap btn_check");
 			Assert.Contains ("showInterstitial()", play.said ());
 			Assert.Equal (0, Application.loadedLevel);
-			Assert.Equal (3, PlayerPrefs.GetInt ("score:p0"));
+			Assert.Equal (3, PlayerPrefs.GetInt ("score:p0", -1));
 			play.run ("tap next_match");
 			List<string> grid = play.shown ();
 			Assert.Equal ("star_3.png", grid [3]);

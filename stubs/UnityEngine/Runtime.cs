@@ -124,11 +124,6 @@ namespace UnityEngine
 			return all.ContainsKey (key) ? all [key] : defaultValue;
 		}
 
-		public static int GetInt (string key)
-		{
-			return GetInt (key, 0);
-		}
-
 		public static void SetInt (string key, int value)
 		{
 			load () [key] = value;
